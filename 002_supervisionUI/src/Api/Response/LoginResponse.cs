@@ -1,0 +1,7 @@
+namespace supervisionUI.Api.Response
+{
+    internal class LoginResponse : BaseResponse
+    {
+        public Session Session { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace supervisionUI.IMobileDevice
+{
+    public enum SupervisionStatus
+    {
+        Backup,
+        Update,
+        Restore
+    }
+}

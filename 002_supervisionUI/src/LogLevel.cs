@@ -1,0 +1,10 @@
+namespace supervisionUI
+{
+    public enum LogLevel
+    {
+        INFO = 1,
+        ERROR,
+        WARNING,
+        EXCEPTION
+    }
+}

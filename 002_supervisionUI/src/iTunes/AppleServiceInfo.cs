@@ -1,0 +1,9 @@
+namespace supervisionUI.iTunes
+{
+    internal enum AppleServiceInfo
+    {
+        SERVICE,
+        PROCESS,
+        NOT_FOUND
+    }
+}
