@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using Falcon;
 using Xunit;
 
@@ -8,6 +6,10 @@ namespace Tests
     [Collection("service")]
     public class DataTransmissionTests
     {
+        readonly ServiceFixture service;
+
+        public DataTransmissionTests(ServiceFixture service) => this.service = service;
+
         [Fact]
         public void BothArgumentsNullGive10002()
         {
@@ -17,20 +19,15 @@ namespace Tests
         [Fact]
         public void NothingListeningGives10001()
         {
-            string saved = Network.ServiceUrl;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            try
-            {
-                Network.ServiceUrl = "http://127.0.0.1:" + port + "/api/";
-                Assert.Equal("10001", new dataTransmission().sendData("session/login", "<mwsRequest/>").Status.code);
-            }
-            finally
-            {
-                Network.ServiceUrl = saved;
-            }
+            Network.ServiceUrl = "http://127.0.0.1:" + ServiceFixture.FreePort() + "/api/";
+            Assert.Equal("10001", new dataTransmission().sendData("session/login", "<mwsRequest/>").Status.code);
+        }
+
+        [Fact]
+        public void ReplyThatIsNotXmlGives10003()
+        {
+            Network.ServiceUrl = service.Address;
+            Assert.Equal("10003", new dataTransmission().sendData("no/such/api", "<mwsRequest/>").Status.code);
         }
     }
 }
