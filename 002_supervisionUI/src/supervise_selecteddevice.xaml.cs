@@ -106,8 +106,7 @@ namespace supervisionUI
                 this.NavigationService.Navigate(page);
                 return;
             }
-            supervisingDevice superviseDevicePage = new supervisingDevice();
-            superviseDevicePage.textTitle.Text = "Supervising " + MainWindow.devices[udid];
+            UI.Views.SuperviseProgressPage superviseDevicePage = new UI.Views.SuperviseProgressPage(IMobileDevice.IMobileDevice.Instance.GetDeviceInfoForUdid(udid));
             String deviceClass = (String)Application.Current.Properties["DeviceClass"];
             // DeviceClass must be set, or Contains throws. Checks run iPad, iPod, iPhone and the
             // first match wins; no match leaves the image empty.

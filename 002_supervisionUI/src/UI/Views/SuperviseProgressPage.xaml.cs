@@ -1,5 +1,4 @@
 using supervisionUI.IMobileDevice.Models;
-using supervisionUI.UI.ViewModels;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

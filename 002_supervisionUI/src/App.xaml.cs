@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace supervisionUI
+{
+    public partial class App : Application
+    {
+    }
+}
