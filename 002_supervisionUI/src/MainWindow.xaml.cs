@@ -12,7 +12,7 @@ namespace supervisionUI
         public MainWindow()
         {
             InitializeComponent();
-            MainFrame.Navigate(new ProcessInfoPage());
+            MainFrame.Navigate(new LoginPage());
         }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the service that FalconWebApi.FalconApiCalls calls, which can't be had here.
-// It keeps accounts, managed users, sessions and devices in memory, loaded from ServiceData.xml,
-// verifies every request's checksum and answers with <mwsResponse> documents.
+// Stand-in for the service that FalconWebApi.FalconApiCalls and 002's Api call, which can't be had
+// here. It keeps accounts, managed users, sessions and devices in memory, loaded from
+// ServiceData.xml, verifies every request's checksum and answers with <mwsResponse> documents, or
+// in JSON to the JSON calls of 002's Api.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +11,8 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace FalconService
 {
@@ -72,8 +75,9 @@ namespace FalconService
                 string path = context.Request.Url.AbsolutePath;
                 string api = path.StartsWith(basePath) ? path.Substring(basePath.Length) : path;
                 string reply;
+                bool json = body.TrimStart().StartsWith("{");
                 lock (this)
-                    reply = Handle(api, body);
+                    reply = json ? HandleJson(api, body) : Handle(api, body);
                 if (reply == null)
                 {
                     context.Response.StatusCode = 404;
@@ -81,7 +85,7 @@ namespace FalconService
                     reply = "Not found: " + path;
                 }
                 else
-                    context.Response.ContentType = "application/xml";
+                    context.Response.ContentType = json ? "application/json" : "application/xml";
                 byte[] bytes = Encoding.UTF8.GetBytes(reply);
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 context.Response.Close();
@@ -193,6 +197,56 @@ namespace FalconService
             return Reply("000", "Success", DeviceElement(device));
         }
 
+        /// <summary>
+        /// 002's Api sends {"mwsRequest":{"String":…,"Checksum":…}}, signed over the String text.
+        /// </summary>
+        string HandleJson(string api, string body)
+        {
+            const string prefix = "{\"mwsRequest\":{\"String\":";
+            int end = body.LastIndexOf(",\"Checksum\":");
+            JObject request;
+            try { request = JObject.Parse(body); }
+            catch (JsonException) { request = null; }
+            if (!body.StartsWith(prefix) || end < prefix.Length || request == null)
+                return api == "session/login" || api == "organization/device/supervise/update" ? JsonReply("001", "The request is not an mwsRequest document") : null;
+            string signed = body.Substring(prefix.Length, end - prefix.Length);
+            string checksum = (string)request["mwsRequest"]["Checksum"];
+            JToken fields = request["mwsRequest"]["String"]["Request"];
+            switch (api)
+            {
+                case "session/login":
+                    if (checksum != CheckSum(signed, SESSIONLESS_TOKEN, CLIENT_KEY))
+                        return JsonReply("003", "Checksum mismatch");
+                    string email = (string)fields?["User"]?["email"];
+                    string password;
+                    if (email == null || !accounts.TryGetValue(email, out password) || MD5(password, Encoding.UTF8) != (string)fields["User"]["password"])
+                        return JsonReply("002", "Invalid email or password");
+                    string token = Guid.NewGuid().ToString("N");
+                    sessions[token] = email;
+                    return JsonReply("000", "Success", new JProperty("Session", new JObject(
+                        new JProperty("token", token), new JProperty("server_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds()))));
+                case "organization/device/supervise/update":
+                    string session = (string)fields?["Session"]?["token"];
+                    if (session == null || !sessions.ContainsKey(session))
+                        return JsonReply("004", "Session token is not valid");
+                    if (checksum != CheckSum(signed, session, CLIENT_KEY))
+                        return JsonReply("003", "Checksum mismatch");
+                    string identifier = (string)fields["Device"]?["device_identifier"];
+                    if (identifier == null)
+                        return JsonReply("007", "No device given");
+                    Device device;
+                    if (!devices.TryGetValue(identifier, out device))
+                        devices[identifier] = device = new Device { Identifier = identifier };
+                    device.MdmStatus = (string)fields["Device"]["mdm_status"];
+                    return JsonReply("000", "Success");
+            }
+            return null;
+        }
+
+        static string JsonReply(string code, string message, params JProperty[] content) =>
+            new JObject(new JProperty("mwsResponse", new JObject(new JProperty("Status", new JObject(
+                new JProperty("code", code), new JProperty("message", message))), content))).ToString(Formatting.None);
+
         bool IsApi(string api) => new[] { "session/login", "organization/device/mdm_profile", "organization/device/register",
             "organization/device/supervise/update", "organization/device/filter_token", "organization/device",
             "organization/device/update_active_user", "/managed_user/filter/networks/list", "/managed_user/filter/summary" }.Contains(api);
@@ -224,10 +278,10 @@ namespace FalconService
                 return BitConverter.ToString(hmac.ComputeHash(Encoding.UTF8.GetBytes(token + data + key))).Replace("-", "").ToLower();
         }
 
-        static string MD5(string text)
+        static string MD5(string text, Encoding encoding = null)
         {
             using (var md5 = System.Security.Cryptography.MD5.Create())
-                return BitConverter.ToString(md5.ComputeHash(Encoding.ASCII.GetBytes(text))).Replace("-", "").ToLower();
+                return BitConverter.ToString(md5.ComputeHash((encoding ?? Encoding.ASCII).GetBytes(text))).Replace("-", "").ToLower();
         }
     }
 }

@@ -22,7 +22,7 @@ namespace supervisionUI.Api
         private static readonly Lazy<Api> lazy = new Lazy<Api>(() => new Api());
         private static readonly HttpClient HttpClient = new HttpClient()
         {
-            BaseAddress = new Uri("https://www.service.example/api/")
+            BaseAddress = new Uri(Properties.Settings.Default.ServiceUrl)
         };
 
         private Session session;
