@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Claunia.PropertyList;
 using supervisionUI.IMobileDevice;
 using supervisionUI.IMobileDevice.Models;
@@ -90,20 +91,20 @@ namespace Tests
         }
 
         [Fact]
-        public void DoSuperviseAsyncSupervisesTheDevice()
+        public async Task DoSuperviseAsyncSupervisesTheDevice()
         {
             IDevice device = IMobileDevice.Instance.GetDeviceInfoForUdid(folders.Add("Kid's iPhone", "iPhone", false));
             Assert.False(device.IsSupervised);
-            IMobileDeviceResult result = IMobileDevice.Instance.DoSuperviseAsync(device).Result;
+            IMobileDeviceResult result = await IMobileDevice.Instance.DoSuperviseAsync(device);
             Assert.True(result.IsSuccess, result.Message);
             Assert.True(IMobileDevice.Instance.GetDeviceInfoForUdid(device.UniqueDeviceID).IsSupervised);
         }
 
         [Fact]
-        public void FailingBackupGivesTheToolsError()
+        public async Task FailingBackupGivesTheToolsError()
         {
             IDevice gone = new IDevice("gone-device", "Gone", IDeviceType.iPhone, IDeviceConnectionType.USB, "17.1", "iPhone15,2", "21B74", "SN", false, false, false, false);
-            IMobileDeviceResult result = IMobileDevice.Instance.DoSuperviseAsync(gone).Result;
+            IMobileDeviceResult result = await IMobileDevice.Instance.DoSuperviseAsync(gone);
             Assert.False(result.IsSuccess);
             Assert.Contains("Backup", result.Message);
             Assert.Contains("ERROR: Device gone-device not found", result.Message);
