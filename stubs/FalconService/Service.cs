@@ -247,9 +247,11 @@ namespace FalconService
             new JObject(new JProperty("mwsResponse", new JObject(new JProperty("Status", new JObject(
                 new JProperty("code", code), new JProperty("message", message))), content))).ToString(Formatting.None);
 
-        bool IsApi(string api) => new[] { "session/login", "organization/device/mdm_profile", "organization/device/register",
+        static readonly string[] apis = { "session/login", "organization/device/mdm_profile", "organization/device/register",
             "organization/device/supervise/update", "organization/device/filter_token", "organization/device",
-            "organization/device/update_active_user", "/managed_user/filter/networks/list", "/managed_user/filter/summary" }.Contains(api);
+            "organization/device/update_active_user", "/managed_user/filter/networks/list", "/managed_user/filter/summary" };
+
+        static bool IsApi(string api) => apis.Contains(api);
 
         static XElement DeviceElement(Device device) => new XElement("Device",
             new XElement("device_identifier", device.Identifier),

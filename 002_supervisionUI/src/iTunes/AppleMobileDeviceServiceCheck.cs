@@ -18,7 +18,7 @@ namespace supervisionUI.iTunes
         /// </summary>
         public static AppleServiceInfo AppleMobiledeviceServiceCheck()
         {
-            if (ITunesManager.IsAppleMobileDeviceServiceExists() && ServiceController.GetServices().Any(service =>
+            if (ServiceController.GetServices().Any(service =>
                 (service.DisplayName.Contains(ITunesConstants.APPLE_MOBILE_DEVICE_SERVICE_NAME) || service.ServiceName.Contains(ITunesConstants.APPLE_MOBILE_DEVICE_SERVICE_NAME))
                 && service.Status == ServiceControllerStatus.Running))
                 return AppleServiceInfo.SERVICE;
