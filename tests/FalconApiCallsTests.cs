@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Falcon;
 using FalconWebApi;
@@ -32,14 +33,24 @@ namespace Tests
             return token;
         }
 
+        static string LogWrittenBy(Action call)
+        {
+            int start = File.Exists("FalconWebAPILog.txt") ? File.ReadAllText("FalconWebAPILog.txt").Length : 0;
+            call();
+            return File.ReadAllText("FalconWebAPILog.txt").Substring(start);
+        }
+
         [Fact]
         public void LoginKeepsTheTokenAndCountsManagedUsers()
         {
             ValtedorUtility.getInstance.setToken(ValtedorUtility.SESSIONLESS_TOKEN);
-            mwsResponse response = api.doLogin(user, client);
+            mwsResponse response = null;
+            string log = LogWrittenBy(() => response = api.doLogin(user, client));
             Assert.Equal("000", response.Status.code);
             Assert.Equal(response.Session.token, ValtedorUtility.getInstance.getToken());
             Assert.Equal("2", response.Organization.User.ManagedUsers.length);
+            Assert.DoesNotContain(user.password, log);
+            Assert.DoesNotContain(response.Session.token, log);
         }
 
         [Fact]
@@ -82,8 +93,11 @@ namespace Tests
         [Fact]
         public void GetMdmProfileForHashGivesTheProfileUrl()
         {
-            mwsResponse response = api.GetMdmProfileForHash(device, LoginAndRegister());
+            string token = LoginAndRegister();
+            mwsResponse response = null;
+            Assert.DoesNotContain(token, LogWrittenBy(() => response = api.GetMdmProfileForHash(device, token)));
             Assert.StartsWith(Network.ServiceUrl + "mdm_profile/", response.Device.mdm_profile_url);
+            Assert.Equal("007", api.GetMdmProfileForHash(new mwsRequestStringRequestDevice { device_identifier = "unregistered" }, token).Status.code);
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace supervisionUI
         public static void Log(string message, LogLevel level, string method = "")
         {
             lock (fileLock)
-                File.AppendAllText("SupervisionLog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " " + level + " " + method + ": " + message + Environment.NewLine);
+                File.AppendAllText("SupervisionLog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " " + level + " " + method + ": " + message + Environment.NewLine);
         }
     }
 }

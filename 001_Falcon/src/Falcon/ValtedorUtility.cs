@@ -1,5 +1,6 @@
 using System;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using System.Text;
 
 namespace Falcon
@@ -25,6 +26,9 @@ namespace Falcon
         public void setToken(string t) => token = t;
 
         public string getCheckSum(string request) => getSuperviseCheckSum(request, token, CLIENT_KEY);
+
+        /// <summary>A request or reply as the log shows it: its password and session token read [hidden].</summary>
+        public static string hideSecrets(string data) => Regex.Replace(data, @"(<password>|<Session>\s*<token>)[^<]*", "$1[hidden]");
 
         public string getSuperviseCheckSum(string request, string token, string key)
         {

@@ -15,12 +15,12 @@ namespace Falcon
         {
             try
             {
-                // Codes returned here: 10001 for any exception, including an AggregateException
-                // wrapping a network failure; 10002 for missing input; 10003 for a non-XML reply.
+                // Codes returned here: 10001 for any exception, with the message of its innermost
+                // cause (a network failure comes wrapped in an AggregateException); 10002 for
+                // missing input; 10003 for a non-XML reply.
                 valtedorUtility = ValtedorUtility.getInstance;
-                // With ||, the request proceeds when only one argument is null; 10002 is returned
-                // only when both are.
-                if (apiName != null || apiRequest != null)
+                // Both arguments are needed; 10002 is returned when either is null.
+                if (apiName != null && apiRequest != null)
                 {
                     conn = new Network();
 
@@ -44,11 +44,11 @@ namespace Falcon
                         err.Status.code = "10003";
                         err.Status.message = t.Result;
 						// The log path is relative, so it resolves against the process working
-						// directory; hh is the 12-hour clock with no AM/PM marker.
-						File.AppendAllText("FalconWebAPILog.txt", System.DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " 10003:" + Environment.NewLine + err.Status.message.ToString() + Environment.NewLine);
+						// directory; HH is the 24-hour clock.
+						File.AppendAllText("FalconWebAPILog.txt", System.DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " 10003:" + Environment.NewLine + err.Status.message.ToString() + Environment.NewLine);
 						return err;
                     }
-                    File.AppendAllText("FalconWebAPILog.txt", System.DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Response:" + Environment.NewLine + t.Result + Environment.NewLine);
+                    File.AppendAllText("FalconWebAPILog.txt", System.DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Response:" + Environment.NewLine + ValtedorUtility.hideSecrets(t.Result) + Environment.NewLine);
                     XmlSerialization x = new XmlSerialization();
                     mwsResponse res = x.deserializeResponse(t.Result);
                     return res;
@@ -69,8 +69,8 @@ namespace Falcon
                 err = new mwsResponse();
                 err.Status = new mwsResponseStatus();
                 err.Status.code = "10001";
-                err.Status.message = e.Message;
-				File.AppendAllText("FalconWebAPILog.txt", System.DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " 10001:" + Environment.NewLine + e.Message.ToString() + Environment.NewLine);
+                err.Status.message = e.GetBaseException().Message;
+				File.AppendAllText("FalconWebAPILog.txt", System.DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " 10001:" + Environment.NewLine + err.Status.message + Environment.NewLine);
 				return err;
             }
             

@@ -49,31 +49,31 @@ namespace FalconWebApi
         }
         private void setUser(mwsRequestStringRequestUser u)
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " setUser()" + Environment.NewLine + u.ToString() + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " setUser()" + Environment.NewLine + u.ToString() + Environment.NewLine);
             user = u;
         }
 
         private void setClient(mwsRequestStringRequestClient c)
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " setClient()" + Environment.NewLine + c.ToString() + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " setClient()" + Environment.NewLine + c.ToString() + Environment.NewLine);
             client = c;
         }
        
         private void setDevice(mwsRequestStringRequestDevice d)
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " setDevice()" + Environment.NewLine + d.ToString() + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " setDevice()" + Environment.NewLine + d.ToString() + Environment.NewLine);
             device = d;
         }
 
         private void setManagedUser(mwsRequestStringRequestManagedUser muser)
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " setManagedUser()" + Environment.NewLine + muser.ToString() + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " setManagedUser()" + Environment.NewLine + muser.ToString() + Environment.NewLine);
             managedUser = muser;
         }
 
         private void setManagedUserArray(mwsRequestStringRequestManagedUser1 [] muser)
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " setManagedUser()" + Environment.NewLine + muser.ToString() + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " setManagedUser()" + Environment.NewLine + muser.ToString() + Environment.NewLine);
             managedUserArray = muser;
         }
         private string removeTabAndNewLine(string data)
@@ -84,7 +84,7 @@ namespace FalconWebApi
         }
         private string getLoginReq()
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getLoginReq()" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getLoginReq()" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -101,7 +101,7 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
@@ -123,13 +123,13 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
         private string getMdmProfileForHashmwsRequest()
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getMdmProfileForHashmwsRequest:" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getMdmProfileForHashmwsRequest:" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -137,7 +137,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getMdmProfileForHashmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getMdmProfileForHashmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
             mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
@@ -149,14 +149,14 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
 
         public string registerDevicemwsRequest()
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " registerDevicemwsRequest:" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " registerDevicemwsRequest:" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -164,7 +164,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " registerDevicemwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " registerDevicemwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
             mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
@@ -178,7 +178,7 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
@@ -200,7 +200,7 @@ namespace FalconWebApi
 
         public string getSuperviseUpdatemwsRequest()
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getSuperviseUpdatemwsRequest()" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getSuperviseUpdatemwsRequest()" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -217,7 +217,7 @@ namespace FalconWebApi
             session.Client = new mwsRequestStringRequestSessionClient();
             session.Client.identity = client.identity;
             session.Client.version = client.version;
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getSuperviseUpdatemwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getSuperviseUpdatemwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
             mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             device.timestamp = unixTimestamp.ToString();
@@ -230,14 +230,14 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getSuperviseCheckSum(req, checkSum.ToLower(),client.key);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
 
         public string getFilterTokenmwsRequest()
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getFilterTokenmwsRequest:" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getFilterTokenmwsRequest:" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -245,7 +245,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getFilterTokenmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getFilterTokenmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
             mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
@@ -257,14 +257,14 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
 
         public string getUpdateActiveUserReq(int size)
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getFilterTokenmwsRequest:" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getFilterTokenmwsRequest:" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -272,7 +272,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getFilterTokenmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getFilterTokenmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session; 
             mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
@@ -286,14 +286,14 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
 
         public string getExemptedNetworksListReq()
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getExemptedNetworksListReq:" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getExemptedNetworksListReq:" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -301,7 +301,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getExemptedNetworksListReq: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getExemptedNetworksListReq: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
             xml = new XmlSerialization();
             string req = xml.serializeRequest(mwsRequest);
@@ -311,14 +311,14 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
 
          public string getFilterSummariesReq()
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getFilterSummariesReq:" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getFilterSummariesReq:" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -326,7 +326,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getFilterSummariesReq: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getFilterSummariesReq: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
             xml = new XmlSerialization();
             string req = xml.serializeRequest(mwsRequest);
@@ -336,14 +336,14 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
 
         public string getDeviceInfomwsRequest()
         {
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getDeviceInfomwsRequest:" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getDeviceInfomwsRequest:" + Environment.NewLine);
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
@@ -351,7 +351,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " getDeviceInfomwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getDeviceInfomwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
             mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
@@ -363,7 +363,7 @@ namespace FalconWebApi
             req = before(req, "</Request>");
             req += "</Request>";
             mwsRequest.Checksum = valtedorUtility.getCheckSum(req);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Data:" + Environment.NewLine + req + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Data:" + Environment.NewLine + ValtedorUtility.hideSecrets(req) + Environment.NewLine);
             xml = new XmlSerialization();
             return xml.serializeRequest(mwsRequest);
         }
@@ -374,7 +374,7 @@ namespace FalconWebApi
             setClient(c);
             valtedorUtility = ValtedorUtility.getInstance;
             loginReq = getLoginReq();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " LoginRequest:" + Environment.NewLine + loginReq + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " LoginRequest:" + Environment.NewLine + ValtedorUtility.hideSecrets(loginReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
             response = new mwsResponse();
             response = dataTransfer.sendData("session/login", loginReq);
@@ -387,7 +387,7 @@ namespace FalconWebApi
                         response.Organization.User.ManagedUsers.length = response.Organization.User.ManagedUsers.ManagedUser.Count().ToString();
                     else
                         response.Organization.User.ManagedUsers.length = "0";
-                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " ManagedUsersCount:" + Environment.NewLine + response.Organization.User.ManagedUsers.length + Environment.NewLine);
+                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " ManagedUsersCount:" + Environment.NewLine + response.Organization.User.ManagedUsers.length + Environment.NewLine);
 
                 }
                 else if (response.Status.code.Equals("004"))
@@ -407,11 +407,11 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             valtedorUtility.setToken(token);
             getMdmProfileForHashReq = getMdmProfileForHashmwsRequest();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " MDMProfileRequest:" + Environment.NewLine + getMdmProfileForHashReq + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " MDMProfileRequest:" + Environment.NewLine + ValtedorUtility.hideSecrets(getMdmProfileForHashReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
             mwsResponse res = new mwsResponse();
             res = dataTransfer.sendData("organization/device/mdm_profile", getMdmProfileForHashReq);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " MDMProfileURL:" + Environment.NewLine + res.Device.mdm_profile_url + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " MDMProfileURL:" + Environment.NewLine + res.Device?.mdm_profile_url + Environment.NewLine);
             return res;
         }
 
@@ -446,7 +446,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             valtedorUtility.setToken(token);
             getFilterTokenReq = getFilterTokenmwsRequest();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " GetFilterTokenRequest:" + Environment.NewLine + getFilterTokenReq + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " GetFilterTokenRequest:" + Environment.NewLine + ValtedorUtility.hideSecrets(getFilterTokenReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
             mwsResponse res = new mwsResponse();
             res = dataTransfer.sendData("organization/device/filter_token", getFilterTokenReq);
@@ -463,7 +463,7 @@ namespace FalconWebApi
                     }
                     else
                         res.noOfFilterTokens = "0";
-                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " ManagedUsersCount:" + Environment.NewLine + res.noOfFilterTokens + Environment.NewLine);
+                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " ManagedUsersCount:" + Environment.NewLine + res.noOfFilterTokens + Environment.NewLine);
 
                 }
   
@@ -477,7 +477,7 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             valtedorUtility.setToken(token);
             getDeviceInfoReq = getDeviceInfomwsRequest();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " GetDeviceInfoRequest:" + Environment.NewLine + getDeviceInfoReq + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " GetDeviceInfoRequest:" + Environment.NewLine + ValtedorUtility.hideSecrets(getDeviceInfoReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
             mwsResponse res = new mwsResponse();
             res = dataTransfer.sendData("organization/device", getDeviceInfoReq);
@@ -489,7 +489,7 @@ namespace FalconWebApi
             setDevice(dev);
             valtedorUtility = ValtedorUtility.getInstance;
             valtedorUtility.setToken(token);
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " UpdateActiveUser: UUIDS" + Environment.NewLine + uuid + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " UpdateActiveUser: UUIDS" + Environment.NewLine + uuid + Environment.NewLine);
             string[] uuids = uuid.Split(':');
             mwsRequestStringRequestManagedUser1[] manageduser = new mwsRequestStringRequestManagedUser1[uuids.Count<string>()];
             for (int i = 0; i < uuids.Count<string>(); i++)
@@ -500,7 +500,7 @@ namespace FalconWebApi
             }
             setManagedUserArray(manageduser);
             updateActiveUserReq = getUpdateActiveUserReq(manageduser.Count<mwsRequestStringRequestManagedUser1>());
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " UpdateActiveUser:" + Environment.NewLine + updateActiveUserReq + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " UpdateActiveUser:" + Environment.NewLine + ValtedorUtility.hideSecrets(updateActiveUserReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
             mwsResponse res = new mwsResponse();
             res = dataTransfer.sendData("organization/device/update_active_user", updateActiveUserReq);
@@ -512,28 +512,28 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             valtedorUtility.setToken(token);
             exemptedNetworksListReq = getExemptedNetworksListReq();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " GetExemptedNetworksList:" + Environment.NewLine + exemptedNetworksListReq + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " GetExemptedNetworksList:" + Environment.NewLine + ValtedorUtility.hideSecrets(exemptedNetworksListReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
             mwsResponse res = new mwsResponse();
             res = dataTransfer.sendData("/managed_user/filter/networks/list", exemptedNetworksListReq);
             res.networkExemptionStatus = "0";
             if (res.Status.code != null)
             { 
-                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Status not null" + Environment.NewLine);
+                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Status not null" + Environment.NewLine);
                     if (res.ManagedUsers != null)
                     {
-                        System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Managed Users not null" + Environment.NewLine);
+                        System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Managed Users not null" + Environment.NewLine);
                         if (res.ManagedUsers.ManagedUser != null)
                         {
                             res.ManagedUsers.noOfManagedUsers = res.ManagedUsers.ManagedUser.Count().ToString();
                             int managedUsersCount = res.ManagedUsers.ManagedUser.Count();
-                            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " managed users count " + managedUsersCount.ToString() + Environment.NewLine);
+                            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " managed users count " + managedUsersCount.ToString() + Environment.NewLine);
                             for (int j = 0; j < managedUsersCount; j++)
                             {
-                                System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " inside managed user loop index " + j.ToString() + Environment.NewLine);
+                                System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " inside managed user loop index " + j.ToString() + Environment.NewLine);
                                 if (res.ManagedUsers.ManagedUser.ElementAt(j).Networks != null)
                                 {
-                                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " networks not null"  + Environment.NewLine);
+                                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " networks not null"  + Environment.NewLine);
                                     if (res.ManagedUsers.ManagedUser.ElementAt(j).Networks.Network != null)
                                     {
                                         res.ManagedUsers.ManagedUser.ElementAt(j).noOfNetworkExemption = res.ManagedUsers.ManagedUser.ElementAt(j).Networks.Network.Count().ToString();
@@ -546,13 +546,13 @@ namespace FalconWebApi
                                 }
                                 else
                                 {
-                                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " networks null" + Environment.NewLine);
+                                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " networks null" + Environment.NewLine);
                                     res.ManagedUsers.ManagedUser.ElementAt(j).noOfNetworkExemption = "0";
                                 }
                                     
  
                             }
-                            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " end of loop" + Environment.NewLine);
+                            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " end of loop" + Environment.NewLine);
                         }
                         else
                             res.ManagedUsers.noOfManagedUsers = "0";
@@ -568,43 +568,43 @@ namespace FalconWebApi
             valtedorUtility = ValtedorUtility.getInstance;
             valtedorUtility.setToken(token);
             filterSummariesReq = getFilterSummariesReq();
-            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " GetFilterSummaries:" + Environment.NewLine + filterSummariesReq + Environment.NewLine);
+            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " GetFilterSummaries:" + Environment.NewLine + ValtedorUtility.hideSecrets(filterSummariesReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
             mwsResponse res = new mwsResponse();
             res = dataTransfer.sendData("/managed_user/filter/summary", filterSummariesReq);
             res.networkExemptionStatus = "0";
             if (res.Status.code != null)
             {
-                System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Status not null" + Environment.NewLine);
+                System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Status not null" + Environment.NewLine);
                 if (res.FilterSummaries != null)
                 {
-                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " FilterSummaries not null" + Environment.NewLine);
+                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " FilterSummaries not null" + Environment.NewLine);
                     if (res.FilterSummaries.FilterSummary != null)
                     {
                         res.FilterSummaries.noOfFilterSummaries = res.FilterSummaries.FilterSummary.Count().ToString();
                         int filterSummariesCount = res.FilterSummaries.FilterSummary.Count();
-                        System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " FilterSummaries count " + filterSummariesCount.ToString() + Environment.NewLine);
+                        System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " FilterSummaries count " + filterSummariesCount.ToString() + Environment.NewLine);
                         for (int j = 0; j < filterSummariesCount; j++)
                         {
-                            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " inside FilterSummaries loop index " + j.ToString() + Environment.NewLine);
+                            System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " inside FilterSummaries loop index " + j.ToString() + Environment.NewLine);
                             if (!(!res.FilterSummaries.FilterSummary.ElementAt(j).categories_present.Equals(true) && !res.FilterSummaries.FilterSummary.ElementAt(j).videos_present.Equals(true) && !res.FilterSummaries.FilterSummary.ElementAt(j).social_media_present.Equals(true)))
                             {
-                                System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Custom filter settings" + Environment.NewLine);
+                                System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Custom filter settings" + Environment.NewLine);
                                 res.FilterSummaries.FilterSummary.ElementAt(j).filterLevel = "Custom";
                             }
                             else
                             {
-                                System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Default filter settings" + Environment.NewLine);
+                                System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Default filter settings" + Environment.NewLine);
                                 res.FilterSummaries.FilterSummary.ElementAt(j).filterLevel = "Default";
                             }
                         }
-                        System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " end of loop" + Environment.NewLine);
+                        System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " end of loop" + Environment.NewLine);
                     }
                     else
-                        System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Filter Summary null" + Environment.NewLine);
+                        System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Filter Summary null" + Environment.NewLine);
                 }
                 else
-                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss") + " Filter Summaries null" + Environment.NewLine);
+                    System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " Filter Summaries null" + Environment.NewLine);
             }
             return res;
         }
