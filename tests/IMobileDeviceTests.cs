@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Claunia.PropertyList;
+using supervisionUI.Extensions;
 using supervisionUI.IMobileDevice;
 using supervisionUI.IMobileDevice.Models;
 using Xunit;
@@ -108,6 +109,7 @@ namespace Tests
             Assert.False(result.IsSuccess);
             Assert.Contains("Backup", result.Message);
             Assert.Contains("ERROR: Device gone-device not found", result.Message);
+            Assert.Equal("ERROR: Device gone-device not found", "ERROR: Device gone-device not found\n\n".GetNonEmptyLastLine());
         }
     }
 }

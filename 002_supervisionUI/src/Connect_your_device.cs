@@ -20,6 +20,7 @@ namespace supervisionUI
         /// after subscribing.
         /// </summary>
         iDeviceEventCallBack deviceEventcb = new iDeviceEventCallBack(deviceEventCallback);
+        GCHandle pageHandle;
         public Connect_your_device()
         {
             Logger.Log("Method:" + MethodBase.GetCurrentMethod().Name, LogLevel.INFO);
@@ -29,8 +30,9 @@ namespace supervisionUI
         {
             Logger.Log("Method:" + MethodBase.GetCurrentMethod().Name, LogLevel.INFO);
             // The handle lets the static callback get back to this page; each Loaded subscribes
-            // again with a new handle.
-            ideviceError = ideviceAPI.idevice_event_subscribe(deviceEventcb, (IntPtr)GCHandle.Alloc(this));
+            // again with a new handle, which Unloaded frees.
+            pageHandle = GCHandle.Alloc(this);
+            ideviceError = ideviceAPI.idevice_event_subscribe(deviceEventcb, (IntPtr)pageHandle);
             if(ideviceError != iDeviceError.Success)
             {
                 Logger.Log("Idevice event subscribe error:" + ideviceError, LogLevel.ERROR);
@@ -47,6 +49,8 @@ namespace supervisionUI
             {
                 Logger.Log("Idevice event subscribe error:" + ideviceError, LogLevel.ERROR);
             }
+            if (pageHandle.IsAllocated)
+                pageHandle.Free();
         }
 
         private void button_continueclick(object sender, RoutedEventArgs e)

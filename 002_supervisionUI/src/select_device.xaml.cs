@@ -48,6 +48,7 @@ namespace supervisionUI
         /// still holds its pointer.
         /// </summary>
         private iDeviceEventCallBack deviceCallback = new iDeviceEventCallBack(deviceEventCallback);
+        private GCHandle pageHandle;
 
         private IiDeviceApi idevice = iMobileDevice.LibiMobileDevice.Instance.iDevice;
         private ILockdownApi lockdown = iMobileDevice.LibiMobileDevice.Instance.Lockdown;
@@ -229,8 +230,10 @@ namespace supervisionUI
                 Logger.Log("isCheckDetails False", LogLevel.INFO);
             }
             // The static callback gets this page back from usrData through this handle, so the
-            // handle has to stay allocated for as long as the subscription can fire.
-            IntPtr iDeviceEventCallBackSelf = GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(this));
+            // handle has to stay allocated for as long as the subscription can fire; Unloaded
+            // frees it.
+            pageHandle = GCHandle.Alloc(this);
+            IntPtr iDeviceEventCallBackSelf = GCHandle.ToIntPtr(pageHandle);
             // The subscription is made on each Loaded and removed on Unloaded, so events reach
             // this page only while it is shown.
             ideviceError = idevice.idevice_event_subscribe(deviceCallback, iDeviceEventCallBackSelf);
@@ -313,10 +316,10 @@ namespace supervisionUI
                 }
             }
 
-            using (phoneClient = LockdownClientHandle.Zero)
+            try
             {
                     // This first client is used only to query the service type and pair.
-                    // phoneClient is then overwritten by the handshake session below.
+                    // It is released before the handshake session below takes its place.
                     if (lockdown.lockdownd_client_new(phoneDevice, out phoneClient, "devicePair") != LockdownError.Success)
                     {
                         Logger.Log("lockdown client new error", LogLevel.ERROR);
@@ -399,6 +402,7 @@ namespace supervisionUI
 
 
 
+                    phoneClient?.Dispose();
                     lockdownError = lockdown.lockdownd_client_new_with_handshake(phoneDevice, out phoneClient, "VALTEDOR");
                     if (lockdownError != LockdownError.Success)
                     {
@@ -463,6 +467,7 @@ namespace supervisionUI
                     }
 
 
+                    idevicePlistResource.Dispose();
                     lockdownError = lockdown.lockdownd_get_value(phoneClient, "com.apple.mobile.battery", "BatteryCurrentCapacity", out idevicePlistResource);
                     this.Dispatcher.Invoke((Action)(() => {
                         
@@ -527,6 +532,7 @@ namespace supervisionUI
 
 
                             //to know device from which series(iphone,ipad or ipod)
+                            idevicePlistResource.Dispose();
                             lockdownError = lockdown.lockdownd_get_value(phoneClient, null, "DeviceClass", out idevicePlistResource);
                             this.Dispatcher.Invoke((Action)(() => {
                                 
@@ -572,6 +578,14 @@ namespace supervisionUI
                         Logger.Log("Unknown plist type", LogLevel.ERROR);
                     }
                 
+            }
+            finally
+            {
+                // Every path, returns included, releases the last lockdown client and value and the
+                // device.
+                idevicePlistResource?.Dispose();
+                phoneClient?.Dispose();
+                phoneDevice?.Dispose();
             }
             // Every path that neither returned nor navigated ends here, so the cursor is restored.
             Mouse.OverrideCursor = Cursors.Arrow;
@@ -662,6 +676,11 @@ namespace supervisionUI
 
             foreach (string deviceUDID in listofdevices)
             {
+                // A device skipped below leaves its handles open; they are released here, and
+                // after the loop for the last device.
+                phoneDevice?.Dispose();
+                phoneClient?.Dispose();
+                idevicePlistResource?.Dispose();
 
                 string deviceClass = null;
                 deviceName = null;
@@ -727,6 +746,9 @@ namespace supervisionUI
                 phoneClient.Dispose();
                 idevicePlistResource.Dispose();
             }
+            phoneDevice?.Dispose();
+            phoneClient?.Dispose();
+            idevicePlistResource?.Dispose();
             // Devices can be reported yet all skipped by the checks above. That case also leads to
             // the connect screen.
             if (listbox_devices.Items.Count < 1)
@@ -750,6 +772,8 @@ namespace supervisionUI
             {
                 Logger.Log("idevice_event unsubscribe error:" + ideviceError, LogLevel.INFO);
             }
+            if (pageHandle.IsAllocated)
+                pageHandle.Free();
         }
         /// <summary>
         /// The callback is static to fit the native signature, and it finds the page through the

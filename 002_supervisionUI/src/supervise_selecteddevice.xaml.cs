@@ -74,8 +74,9 @@ namespace supervisionUI
                  iMobileDevice.iDevice.IiDeviceApi idev = LibiMobileDevice.Instance.iDevice;
                  iDeviceHandle deviceHandle = null;
                  // Opening a handle by UDID is the reachability test; on success the code falls
-                 // through to start supervising.
+                 // through to start supervising. The handle itself is not used, so it is released.
                  iDeviceError ideviceError = idev.idevice_new(out deviceHandle, udid);
+                 deviceHandle?.Dispose();
                  if (ideviceError != iDeviceError.Success)
                 {
                      Logger.Log("idevice error:"+ideviceError,LogLevel.ERROR);

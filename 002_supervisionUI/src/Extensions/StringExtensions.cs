@@ -19,8 +19,8 @@ namespace supervisionUI.Extensions
         }
 
         /// <summary>
-        /// Returns last non empty line of a string. Empty String will be
-        /// returned is no next non empty line is found.
+        /// Returns last non empty line of a string, which may be its first line. Empty String will
+        /// be returned if no non empty line is found.
         /// </summary>
         public static string GetNonEmptyLastLine(this String str)
         {
@@ -29,7 +29,7 @@ namespace supervisionUI.Extensions
             while (string.IsNullOrWhiteSpace(lastLine))
             {
                  int lastIndex = remainingString.LastIndexOf('\n');
-                if (lastIndex <= 0) return String.Empty;
+                if (lastIndex < 0) return remainingString.Trim();
                 lastLine = remainingString.Substring(lastIndex);
                 remainingString = remainingString.Remove(lastIndex);
             }

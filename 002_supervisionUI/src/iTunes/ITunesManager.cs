@@ -59,8 +59,14 @@ namespace supervisionUI.iTunes
                 mobileDeviceService.Start();
 
                 // If the service is not running within five seconds, WaitForStatus throws a
-                // System.ServiceProcess.TimeoutException instead of returning.
-                mobileDeviceService.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(5));
+                // System.ServiceProcess.TimeoutException, and the status checked below is not Running.
+                try
+                {
+                    mobileDeviceService.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(5));
+                }
+                catch (System.ServiceProcess.TimeoutException)
+                {
+                }
 
                 if (mobileDeviceService.Status == ServiceControllerStatus.Running)
                     return true;
