@@ -8,14 +8,14 @@ namespace supervisionUI.Utils
 {
   public static class WindowsUtils
   {
-    public static bool IsProcessRunningInForeground(string processName) => ((IEnumerable<Process>) Process.GetProcesses()).Any<Process>((Func<Process, bool>) (p => p.ProcessName.Contains(processName)));
+    public static bool IsProcessRunningInForeground(string processName) => Process.GetProcesses().Any(p => p.ProcessName.Contains(processName));
 
     public static bool IsWindowsPowerSufficient()
     {
       PowerStatus powerStatus = SystemInformation.PowerStatus;
       BatteryChargeStatus batteryChargeStatus = SystemInformation.PowerStatus.BatteryChargeStatus;
-      Logger.Log("Utility::IsWindowsPowerSufficient() Charge Status:" + (object) batteryChargeStatus, LogLevel.INFO, nameof (IsWindowsPowerSufficient));
-      Logger.Log("Utility::IsWindowsPowerSufficient() Battery Percent Remaining:" + (object) powerStatus.BatteryLifePercent, LogLevel.INFO, nameof (IsWindowsPowerSufficient));
+      Logger.Log("Utility::IsWindowsPowerSufficient() Charge Status:" + batteryChargeStatus, LogLevel.INFO, nameof (IsWindowsPowerSufficient));
+      Logger.Log("Utility::IsWindowsPowerSufficient() Battery Percent Remaining:" + powerStatus.BatteryLifePercent, LogLevel.INFO, nameof (IsWindowsPowerSufficient));
       switch (batteryChargeStatus)
       {
         case BatteryChargeStatus.Charging:
@@ -29,7 +29,7 @@ namespace supervisionUI.Utils
           if ((batteryChargeStatus & BatteryChargeStatus.Charging) == BatteryChargeStatus.Charging)
             return true;
           // BatteryLifePercent runs 0.0 to 1.0, so 0.2 means 20%; 0.15 fails.
-          return (double) powerStatus.BatteryLifePercent >= 0.2;
+          return powerStatus.BatteryLifePercent >= 0.2;
       }
     }
   }

@@ -36,9 +36,9 @@ namespace supervisionUI.UI.Views
       this.BindImageSource();
     }
 
-    private void ContinueClicked(object sender, RoutedEventArgs e) => this.NavigationService.Navigate((object) new SuperviseProgressPage(this.Device));
+    private void ContinueClicked(object sender, RoutedEventArgs e) => this.NavigationService.Navigate(new SuperviseProgressPage(this.Device));
 
-    private void BackClicked(object sender, RoutedEventArgs e) => this.NavigationService.Navigate((object) new SelectDevicePage());
+    private void BackClicked(object sender, RoutedEventArgs e) => this.NavigationService.Navigate(new SelectDevicePage());
 
     private void BindImageSource()
     {
@@ -47,17 +47,17 @@ namespace supervisionUI.UI.Views
         case IDeviceType.iPhone:
           this.imageDevice.Width = 49.0;
           this.imageDevice.Height = 95.0;
-          this.imageDevice.Source = (ImageSource) new BitmapImage(new Uri("pack://application:,,,/Images/iphone-big.png"));
+          this.imageDevice.Source = new BitmapImage(new Uri("pack://application:,,,/Images/iphone-big.png"));
           break;
         case IDeviceType.iPad:
           this.imageDevice.Width = 64.0;
           this.imageDevice.Height = 92.0;
-          this.imageDevice.Source = (ImageSource) new BitmapImage(new Uri("pack://application:,,,/Images/i-pad-device.png"));
+          this.imageDevice.Source = new BitmapImage(new Uri("pack://application:,,,/Images/i-pad-device.png"));
           break;
         case IDeviceType.iPod:
           this.imageDevice.Width = 44.0;
           this.imageDevice.Height = 93.0;
-          this.imageDevice.Source = (ImageSource) new BitmapImage(new Uri("pack://application:,,,/Images/i-pod-big.png"));
+          this.imageDevice.Source = new BitmapImage(new Uri("pack://application:,,,/Images/i-pod-big.png"));
           break;
         default:
           break;
@@ -72,7 +72,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/confirmsupervisepage.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]

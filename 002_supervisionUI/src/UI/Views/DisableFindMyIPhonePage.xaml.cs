@@ -35,12 +35,12 @@ namespace supervisionUI.UI.Views
       Logger.Log("", LogLevel.INFO, nameof (GotitClicked));
       IDevice info = this._IMobileDevice.GetDeviceInfoForUdid(this.Device.UniqueDeviceID);
       if (info == null)
-        this.NavigationService.Navigate((object) new SelectDevicePage());
+        this.NavigationService.Navigate(new SelectDevicePage());
       else
       {
         if (info.FindMyIPhoneEnabled)
           return;
-        this.NavigationService.Navigate((object) new ConfirmSupervisePage(info));
+        this.NavigationService.Navigate(new ConfirmSupervisePage(info));
       }
     }
 
@@ -52,7 +52,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/disablefindmyiphonepage.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]

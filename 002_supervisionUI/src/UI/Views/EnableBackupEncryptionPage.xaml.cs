@@ -32,11 +32,11 @@ namespace supervisionUI.UI.Views
     {
       Logger.Log("", LogLevel.INFO, nameof (ContinueClicked));
       if (this.Device == null)
-        this.NavigationService.Navigate((object) new SelectDevicePage());
+        this.NavigationService.Navigate(new SelectDevicePage());
       else if (this.Device.FindMyIPhoneEnabled)
-        this.NavigationService.Navigate((object) new DisableFindMyIPhonePage(this.Device));
+        this.NavigationService.Navigate(new DisableFindMyIPhonePage(this.Device));
       else
-        this.NavigationService.Navigate((object) new ConfirmSupervisePage(this.Device));
+        this.NavigationService.Navigate(new ConfirmSupervisePage(this.Device));
     }
 
     [DebuggerNonUserCode]
@@ -47,7 +47,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/enablebackupencryptionpage.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]

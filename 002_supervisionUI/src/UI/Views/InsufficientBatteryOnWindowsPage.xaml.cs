@@ -32,7 +32,7 @@ namespace supervisionUI.UI.Views
       Logger.Log("", LogLevel.INFO, "GotItClick");
       if (!WindowsUtils.IsWindowsPowerSufficient())
         return;
-      this.NavigationService.Navigate((object) new SelectDevicePage());
+      this.NavigationService.Navigate(new SelectDevicePage());
     }
 
     [DebuggerNonUserCode]
@@ -43,7 +43,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/insufficientbatteryonwindowspage.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]

@@ -50,7 +50,7 @@ namespace supervisionUI.UI.Views
       Logger.Log("", LogLevel.INFO, nameof (ContinueClicked));
       if (this._IMobileDevice.GetDeviceList().IsEmpty<IDevice>())
         return;
-      this.NavigationService.Navigate((object) new SelectDevicePage());
+      this.NavigationService.Navigate(new SelectDevicePage());
     }
 
     private void LoadDevices()
@@ -58,7 +58,7 @@ namespace supervisionUI.UI.Views
       Logger.Log("", LogLevel.INFO, nameof (LoadDevices));
       if (this._IMobileDevice.GetDeviceList().IsEmpty<IDevice>())
         return;
-      this.NavigationService.Navigate((object) new SelectDevicePage());
+      this.NavigationService.Navigate(new SelectDevicePage());
     }
 
     [DebuggerNonUserCode]
@@ -69,7 +69,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/nodevicesfoundpage.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]

@@ -25,7 +25,7 @@ namespace supervisionUI.UI.Views
       this.InitializeComponent();
     }
 
-    private void Continue_Click(object sender, RoutedEventArgs e) => this.NavigationService.Navigate((object) new RequirementsPage());
+    private void Continue_Click(object sender, RoutedEventArgs e) => this.NavigationService.Navigate(new RequirementsPage());
 
     [DebuggerNonUserCode]
     [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
@@ -35,7 +35,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/processinfopage.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]

@@ -31,36 +31,36 @@ namespace supervisionUI.UI.Views
     private void CheckITunesAndProceed()
     {
       AppleServiceInfo serviceInfo = AppleMobileDeviceServiceCheck.AppleMobiledeviceServiceCheck();
-      Logger.Log(string.Format("RequirementsPage::CheckITunesAndProceed() AppleMobileDeviceService check:{0}", (object) serviceInfo), LogLevel.INFO, nameof (CheckITunesAndProceed));
-      System.Windows.Controls.Page page = (System.Windows.Controls.Page) null;
+      Logger.Log(string.Format("RequirementsPage::CheckITunesAndProceed() AppleMobileDeviceService check:{0}", serviceInfo), LogLevel.INFO, nameof (CheckITunesAndProceed));
+      System.Windows.Controls.Page page = null;
       switch (serviceInfo)
       {
         case AppleServiceInfo.SERVICE:
           Logger.Log("RequirementsPage::CheckITunesAndProceed() AppleMobileDeviceService is running.", LogLevel.INFO, nameof (CheckITunesAndProceed));
-          page = (System.Windows.Controls.Page) new SelectDevicePage();
+          page = new SelectDevicePage();
           break;
         case AppleServiceInfo.NOT_FOUND:
           if (ITunesManager.IsAppleMobileDeviceServiceExists())
           {
             if (ITunesManager.StartMobileDeviceService())
             {
-              page = (System.Windows.Controls.Page) new SelectDevicePage();
+              page = new SelectDevicePage();
               break;
             }
             Logger.Log("RequirementsPage::CheckITunesAndProceed() Unable to start AppleMobileDeviceService", LogLevel.INFO, nameof (CheckITunesAndProceed));
           }
-          page = (System.Windows.Controls.Page) new itunes_install();
+          page = new itunes_install();
           break;
         case AppleServiceInfo.PROCESS:
           Logger.Log("RequirementsPage::CheckITunesAndProceed() AppleMobileDeviceProcess is running.. checking whether iTunes is running in background", LogLevel.INFO, nameof (CheckITunesAndProceed));
-          bool flag = ITunesManager.IsITunesAppRunning();
-          Logger.Log("iTunes Running:" + (object) flag, LogLevel.INFO, nameof (CheckITunesAndProceed));
-          page = !flag ? (System.Windows.Controls.Page) new ITunesNotRunningPage() : (System.Windows.Controls.Page) new SelectDevicePage();
+          bool isITunesRunning = ITunesManager.IsITunesAppRunning();
+          Logger.Log("iTunes Running:" + isITunesRunning, LogLevel.INFO, nameof (CheckITunesAndProceed));
+          page = !isITunesRunning ? new ITunesNotRunningPage() : new SelectDevicePage();
           break;
       }
       if (page == null)
         return;
-      this.NavigationService.Navigate((object) page);
+      this.NavigationService.Navigate(page);
     }
 
     [DebuggerNonUserCode]
@@ -71,7 +71,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/requirementspage.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]

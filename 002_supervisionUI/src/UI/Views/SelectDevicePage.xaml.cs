@@ -53,7 +53,7 @@ namespace supervisionUI.UI.Views
       Logger.Log("", LogLevel.INFO, nameof (SelectDevicePageLoaded));
       if (!WindowsUtils.IsWindowsPowerSufficient())
       {
-        this.NavigationService.Navigate((object) new InsufficientBatteryOnWindowsPage());
+        this.NavigationService.Navigate(new InsufficientBatteryOnWindowsPage());
       }
       else
       {
@@ -74,11 +74,11 @@ namespace supervisionUI.UI.Views
     {
       Logger.Log("", LogLevel.INFO, nameof (LoadDevices));
       List<IDevice> deviceList = this._IMobileDevice.GetDeviceList();
-      this.Devices.ItemsSource = (IEnumerable) deviceList;
+      this.Devices.ItemsSource = deviceList;
       if (!deviceList.IsEmpty<IDevice>())
         this.Devices.SelectedIndex = 0;
       else
-        this.NavigationService.Navigate((object) new NoDevicesFoundPage());
+        this.NavigationService.Navigate(new NoDevicesFoundPage());
     }
 
     private void CheckDetailsAndProceed(string deviceUDID)
@@ -90,11 +90,11 @@ namespace supervisionUI.UI.Views
       if (info.IsSupervised)
         this.Status.Visibility = Visibility.Visible;
       else if (info.BackupIsEncrypted)
-        this.NavigationService.Navigate((object) new EnableBackupEncryptionPage(info));
+        this.NavigationService.Navigate(new EnableBackupEncryptionPage(info));
       else if (info.FindMyIPhoneEnabled)
-        this.NavigationService.Navigate((object) new DisableFindMyIPhonePage(info));
+        this.NavigationService.Navigate(new DisableFindMyIPhonePage(info));
       else
-        this.NavigationService.Navigate((object) new ConfirmSupervisePage(info));
+        this.NavigationService.Navigate(new ConfirmSupervisePage(info));
     }
 
     private void DevicesSelectionChanged(object sender, SelectionChangedEventArgs e) => this.Status.Visibility = Visibility.Hidden;
@@ -107,7 +107,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/selectdevicepage.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]

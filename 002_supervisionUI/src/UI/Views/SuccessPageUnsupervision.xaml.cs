@@ -24,7 +24,7 @@ namespace supervisionUI.UI.Views
 
     public SuccessPageUnsupervision(IDevice device)
     {
-      Logger.Log("SuccessPage() Device:" + (object) device, LogLevel.INFO, ".ctor");
+      Logger.Log("SuccessPage() Device:" + device, LogLevel.INFO, ".ctor");
       this.Device = device;
       this.InitializeComponent();
     }
@@ -32,7 +32,7 @@ namespace supervisionUI.UI.Views
     private void SuperviseAnotherDeviceClicked(object sender, RoutedEventArgs e)
     {
       Logger.Log("", LogLevel.INFO, nameof (SuperviseAnotherDeviceClicked));
-      this.NavigationService.Navigate((object) new SelectDevicePage());
+      this.NavigationService.Navigate(new SelectDevicePage());
     }
 
     [DebuggerNonUserCode]
@@ -43,7 +43,7 @@ namespace supervisionUI.UI.Views
         return;
       this._contentLoaded = true;
       Uri resourceLocator = new Uri("/AlvoTo;component/ui/views/successpageunsupervision.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
+      Application.LoadComponent(this, resourceLocator);
     }
 
     [DebuggerNonUserCode]
