@@ -39,7 +39,6 @@ namespace Falcon
                     if (!t.Result.Contains("?xml"))
                     {
                         mwsResponse err = new mwsResponse();
-                        err = new mwsResponse();
                         err.Status = new mwsResponseStatus();
                         err.Status.code = "10003";
                         err.Status.message = t.Result;
@@ -56,7 +55,6 @@ namespace Falcon
                 else
                 {
                     mwsResponse err = new mwsResponse();
-                    err = new mwsResponse();
                     err.Status = new mwsResponseStatus();
                     err.Status.code = "10002";
                     err.Status.message = "request cannot be null. assign request parameters";
@@ -66,7 +64,6 @@ namespace Falcon
             catch (Exception e)
             {
                 mwsResponse err = new mwsResponse();
-                err = new mwsResponse();
                 err.Status = new mwsResponseStatus();
                 err.Status.code = "10001";
                 err.Status.message = e.GetBaseException().Message;

@@ -88,9 +88,7 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.User = new mwsRequestStringRequestUser();
             mwsRequest.String.Request.User = user;
-            mwsRequest.String.Request.Client = new mwsRequestStringRequestClient();
             mwsRequest.String.Request.Client = client;
             
             xml = new XmlSerialization();
@@ -110,7 +108,6 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.Session = new mwsRequestStringRequestSession();
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
@@ -133,13 +130,11 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.Session = new mwsRequestStringRequestSession();
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getMdmProfileForHashmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
-            mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
             xml = new XmlSerialization();
             string req = xml.serializeRequest(mwsRequest);
@@ -160,15 +155,12 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.Session = new mwsRequestStringRequestSession();
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " registerDevicemwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
-            mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
-            mwsRequest.String.Request.ManagedUser = new mwsRequestStringRequestManagedUser();
             mwsRequest.String.Request.ManagedUser = managedUser;
             xml = new XmlSerialization();
             string req = xml.serializeRequest(mwsRequest);
@@ -219,7 +211,6 @@ namespace FalconWebApi
             session.Client.version = client.version;
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getSuperviseUpdatemwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
-            mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             device.timestamp = unixTimestamp.ToString();
             mwsRequest.String.Request.Device = device;
             xml = new XmlSerialization();
@@ -241,13 +232,11 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.Session = new mwsRequestStringRequestSession();
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getFilterTokenmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
-            mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
             xml = new XmlSerialization();
             string req = xml.serializeRequest(mwsRequest);
@@ -268,13 +257,11 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.Session = new mwsRequestStringRequestSession();
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getFilterTokenmwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session; 
-            mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
             mwsRequest.String.Request.ManagedUsers = new mwsRequestStringRequestManagedUser1[size];
             mwsRequest.String.Request.ManagedUsers = managedUserArray;
@@ -297,7 +284,6 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.Session = new mwsRequestStringRequestSession();
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
@@ -322,7 +308,6 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.Session = new mwsRequestStringRequestSession();
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
@@ -347,13 +332,11 @@ namespace FalconWebApi
             mwsRequest = new mwsRequest();
             mwsRequest.String = new mwsRequestString();
             mwsRequest.String.Request = new mwsRequestStringRequest();
-            mwsRequest.String.Request.Session = new mwsRequestStringRequestSession();
             valtedorUtility = ValtedorUtility.getInstance;
             session = new mwsRequestStringRequestSession();
             session.token = valtedorUtility.getToken();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " getDeviceInfomwsRequest: Token" + Environment.NewLine + "[hidden]" + Environment.NewLine);
             mwsRequest.String.Request.Session = session;
-            mwsRequest.String.Request.Device = new mwsRequestStringRequestDevice();
             mwsRequest.String.Request.Device = device;
             xml = new XmlSerialization();
             string req = xml.serializeRequest(mwsRequest);
@@ -376,7 +359,6 @@ namespace FalconWebApi
             loginReq = getLoginReq();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " LoginRequest:" + Environment.NewLine + ValtedorUtility.hideSecrets(loginReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
-            response = new mwsResponse();
             response = dataTransfer.sendData("session/login", loginReq);
             if (response.Status.code != null)
             {
@@ -395,9 +377,7 @@ namespace FalconWebApi
                     valtedorUtility.setToken("NO-TOKEN");
                 }
             }
-            mwsResponse r = new mwsResponse();
-            r = response;
-            return r;
+            return response;
         }
 
 
@@ -409,8 +389,7 @@ namespace FalconWebApi
             getMdmProfileForHashReq = getMdmProfileForHashmwsRequest();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " MDMProfileRequest:" + Environment.NewLine + ValtedorUtility.hideSecrets(getMdmProfileForHashReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
-            mwsResponse res = new mwsResponse();
-            res = dataTransfer.sendData("organization/device/mdm_profile", getMdmProfileForHashReq);
+            mwsResponse res = dataTransfer.sendData("organization/device/mdm_profile", getMdmProfileForHashReq);
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " MDMProfileURL:" + Environment.NewLine + res.Device?.mdm_profile_url + Environment.NewLine);
             return res;
         }
@@ -423,8 +402,7 @@ namespace FalconWebApi
             valtedorUtility.setToken(token);
             registerDeviceReq = registerDevicemwsRequest();
             dataTransfer = new dataTransmission();
-            mwsResponse res = new mwsResponse();
-            res = dataTransfer.sendData("organization/device/register", registerDeviceReq);
+            mwsResponse res = dataTransfer.sendData("organization/device/register", registerDeviceReq);
             return res;
         }
 
@@ -435,8 +413,7 @@ namespace FalconWebApi
             setDevice(d);
             superviseUpdateReq = getSuperviseUpdatemwsRequest();
             dataTransfer = new dataTransmission();
-            mwsResponse res = new mwsResponse();
-            res = dataTransfer.sendData("organization/device/supervise/update", superviseUpdateReq);
+            mwsResponse res = dataTransfer.sendData("organization/device/supervise/update", superviseUpdateReq);
             return res;
         }
 
@@ -448,8 +425,7 @@ namespace FalconWebApi
             getFilterTokenReq = getFilterTokenmwsRequest();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " GetFilterTokenRequest:" + Environment.NewLine + ValtedorUtility.hideSecrets(getFilterTokenReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
-            mwsResponse res = new mwsResponse();
-            res = dataTransfer.sendData("organization/device/filter_token", getFilterTokenReq);
+            mwsResponse res = dataTransfer.sendData("organization/device/filter_token", getFilterTokenReq);
             if (res.Status.code != null)
             {
                 if (res.Status.code.Equals("000"))
@@ -479,8 +455,7 @@ namespace FalconWebApi
             getDeviceInfoReq = getDeviceInfomwsRequest();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " GetDeviceInfoRequest:" + Environment.NewLine + ValtedorUtility.hideSecrets(getDeviceInfoReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
-            mwsResponse res = new mwsResponse();
-            res = dataTransfer.sendData("organization/device", getDeviceInfoReq);
+            mwsResponse res = dataTransfer.sendData("organization/device", getDeviceInfoReq);
             return res;
         }
 
@@ -495,15 +470,13 @@ namespace FalconWebApi
             for (int i = 0; i < uuids.Count<string>(); i++)
             {
                 manageduser[i] = new mwsRequestStringRequestManagedUser1();
-                string uid = uuids.ElementAt(i);
                 manageduser.ElementAt(i).uuid = uuids.ElementAt(i);
             }
             setManagedUserArray(manageduser);
             updateActiveUserReq = getUpdateActiveUserReq(manageduser.Count<mwsRequestStringRequestManagedUser1>());
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " UpdateActiveUser:" + Environment.NewLine + ValtedorUtility.hideSecrets(updateActiveUserReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
-            mwsResponse res = new mwsResponse();
-            res = dataTransfer.sendData("organization/device/update_active_user", updateActiveUserReq);
+            mwsResponse res = dataTransfer.sendData("organization/device/update_active_user", updateActiveUserReq);
             return res;
         }
 
@@ -514,8 +487,7 @@ namespace FalconWebApi
             exemptedNetworksListReq = getExemptedNetworksListReq();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " GetExemptedNetworksList:" + Environment.NewLine + ValtedorUtility.hideSecrets(exemptedNetworksListReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
-            mwsResponse res = new mwsResponse();
-            res = dataTransfer.sendData("/managed_user/filter/networks/list", exemptedNetworksListReq);
+            mwsResponse res = dataTransfer.sendData("/managed_user/filter/networks/list", exemptedNetworksListReq);
             res.networkExemptionStatus = "0";
             if (res.Status.code != null)
             { 
@@ -570,8 +542,7 @@ namespace FalconWebApi
             filterSummariesReq = getFilterSummariesReq();
             System.IO.File.AppendAllText("FalconWebAPILog.txt", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " GetFilterSummaries:" + Environment.NewLine + ValtedorUtility.hideSecrets(filterSummariesReq) + Environment.NewLine);
             dataTransfer = new dataTransmission();
-            mwsResponse res = new mwsResponse();
-            res = dataTransfer.sendData("/managed_user/filter/summary", filterSummariesReq);
+            mwsResponse res = dataTransfer.sendData("/managed_user/filter/summary", filterSummariesReq);
             res.networkExemptionStatus = "0";
             if (res.Status.code != null)
             {
