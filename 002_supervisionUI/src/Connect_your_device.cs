@@ -76,7 +76,7 @@ namespace supervisionUI
             }
         }
 
-        public static void deviceEventCallback(ref iDeviceEvent iDeviceEvent, nint usrData)
+        public static void deviceEventCallback(ref iDeviceEvent iDeviceEvent, IntPtr usrData)
         {
             Logger.Log("Method:" + MethodBase.GetCurrentMethod().Name, LogLevel.INFO);
             Logger.Log("Event:" + iDeviceEvent.@event, LogLevel.INFO);

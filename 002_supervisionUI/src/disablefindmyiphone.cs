@@ -33,8 +33,8 @@ namespace supervisionUI
             else
             {
                 // Rebuilds device selection with the same device when there is no history.
-                Select_device obj = new Select_device(devUDID);
-                NavigationService.Navigate(obj);
+                Select_device selectDevicePage = new Select_device(devUDID);
+                NavigationService.Navigate(selectDevicePage);
             }
             
         }

@@ -374,7 +374,7 @@ namespace FalconWebApi
                 }
                 else if (response.Status.code.Equals("004"))
                 {
-                    valtedorUtility.setToken("NO-TOKEN");
+                    valtedorUtility.setToken(ValtedorUtility.SESSIONLESS_TOKEN);
                 }
             }
             return response;

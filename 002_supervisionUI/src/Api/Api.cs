@@ -42,8 +42,8 @@ namespace supervisionUI.Api
 
             // Check if response status is 0
             ApiResponse<BaseResponse> baseResponse = JsonConvert.DeserializeObject<ApiResponse<BaseResponse>>(resultString);
-            int s = int.Parse(baseResponse.response.status.code);
-            if (s != 0)
+            int statusCode = int.Parse(baseResponse.response.status.code);
+            if (statusCode != 0)
                 throw new ApiException(baseResponse.response.status.message);
 
             return JsonConvert.DeserializeObject<ApiResponse<T>>(resultString).response;
